@@ -485,6 +485,7 @@ namespace SelsaZa.Data
 			this.txtDBName.TabIndex = 140;
 			this.toolTip1.SetToolTip(this.txtDBName, "e.g. enlist=dynamic");
 			this.txtDBName.TextChanged += new System.EventHandler(this.txtDBName_TextChanged);
+			this.txtDBName.TextChanged += new System.EventHandler(this.lblDBName_TextChanged);
 			// 
 			// AS400DataSourceUC
 			// 

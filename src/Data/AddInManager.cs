@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using Welbeto.SherpaExceptions;
-using Welbeto.SherpaEventHelper;
 using Welbeto.SherpaTypes;
 using Sherpa.SherpaBSTier;
 

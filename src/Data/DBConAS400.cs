@@ -7,10 +7,8 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Reflection;
 
-using Sherpa.Tables;
 using Topos.DatabaseTypes;
 using Topos.ToposExceptions;
-using Topos.SecurityHashingAndEncryption;
 using Topos.TPDBConnection;
 
 namespace SelsaZa.Data

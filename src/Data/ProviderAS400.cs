@@ -1,8 +1,8 @@
 using System.Data.OleDb;
 using System.Data.SqlClient;
-using Welbeto.DatabaseTypes;
-using Welbeto.TPDataTier;
-using Welbeto.WelbetoExceptions;
+using Topos.DatabaseTypes;
+using Topos.TPDataTier;
+using Topos.ToposExceptions;
 
 namespace SelsaZa.Data
 {
@@ -33,7 +33,7 @@ namespace SelsaZa.Data
         /// Each setting is resolved in the same order: a non-empty user override wins, then the
         /// decrypted stored value if encryption is flagged, then the plain stored value.
         /// </summary>
-        public override void NewConnection(Welbeto.TPDBConnection.DBConnection dbConnection)
+        public override void NewConnection(Topos.TPDBConnection.DBConnection dbConnection)
         {
             string Server, OptionalParam, Username, Password;
 
@@ -139,7 +139,7 @@ namespace SelsaZa.Data
         /// remains. With the flag off, any stored ciphertext is cleared so the plain value is used.
         /// An empty plain value leaves the existing ciphertext in place.
         /// </summary>
-        public override void EncryptConParams(Welbeto.TPDBConnection.DBConnection dbConnection)
+        public override void EncryptConParams(Topos.TPDBConnection.DBConnection dbConnection)
         {
             DBConAS400 con = (DBConAS400)dbConnection;
 

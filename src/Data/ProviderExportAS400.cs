@@ -1,4 +1,3 @@
-using Topos.Configuration;
 using Topos.TPDataTier;
 
 namespace SelsaZa.Data

@@ -204,7 +204,7 @@ namespace SelsaZa.Data
 
                     retVal = true;
                 }
-                catch (Welbeto.TPDataTier.DataTierException exc)
+                catch (Topos.TPDataTier.DataTierException exc)
                 {
                     // Every failure, data-tier or otherwise, is rethrown as WelbetoException
                     // carrying only the message, so the original stack trace is lost.
