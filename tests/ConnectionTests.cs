@@ -45,6 +45,7 @@ namespace ToposTableExportAS400DB.Tests
 				connection.IsServerUserOverride = true;
 				Assert.Throws<DataTierException>(() => Open(connection));
 				connection.ServerUser = db.Path;
+				connection.PW = "pa;ss";
 				Open(connection);
 
 				connection = db.Connection();

@@ -156,6 +156,11 @@ namespace ToposTableExportAS400DB.Tests
 			Assert.Same(stored, connection.UsernameEncrypt);
 			Assert.Null(connection.PWEncrypt);
 
+			using (MemoryStream stream = new MemoryStream())
+			{
+				connection.Serialize(stream);
+				Assert.DoesNotContain("secret", System.Text.Encoding.UTF8.GetString(stream.ToArray()));
+			}
 			DBConAS400 read = SaveAndRead(connection);
 			Assert.True(read.IsPWEncrypt);
 			Assert.Null(read.PW);

@@ -105,8 +105,8 @@ namespace SelsaZa.Data
 			info.AddValue("UsernameEncrypt", mUsernameEncrypt);
 			info.AddValue("IsUsernameEncrypt", mIsUsernameEncrypt);
 			info.AddValue("IsUsernameUserOverride", mIsUsernameUserOverride);
-			// The plain password is still written; the constructor discards it on load.
-			info.AddValue("PW", mPW);
+			// The plain password is never written; the constructor discards it on load.
+			info.AddValue("PW", null, typeof(string));
 			info.AddValue("PWEncrypt", mPWEncrypt);
 			info.AddValue("IsPWEncrypt", mIsPWEncrypt);
 			info.AddValue("IsPWUserOverride", mIsPWUserOverride);

@@ -103,15 +103,21 @@ namespace SelsaZa.Data
             if (Server.Contains("Provider"))
                 qualifier1 = "";
 
+            // The user and password are written as quoted values where needed, so a separator
+            // typed in either stays part of the value.
+            var credentials = new System.Data.Common.DbConnectionStringBuilder();
+            credentials["User Id"] = Username;
+            credentials["Password"] = Password;
+
             if (string.IsNullOrEmpty(OptionalParam))
             {
-                connectionString = string.Format("{0}Data Source={1};User Id={2};Password={3}", qualifier1, Server, Username, Password);
+                connectionString = string.Format("{0}Data Source={1};{2}", qualifier1, Server, credentials.ConnectionString);
             }
             else
             {
                 // A non-empty optional parameter is passed as the default collection. If it is
                 // empty, the clause is left out entirely.
-                connectionString = string.Format("{0}Data Source={1};User Id={2};Password={3};Default Collection = {4}", qualifier1, Server, Username, Password, OptionalParam);
+                connectionString = string.Format("{0}Data Source={1};{2};Default Collection = {3}", qualifier1, Server, credentials.ConnectionString, OptionalParam);
             }
 
             try
