@@ -281,47 +281,47 @@ namespace SelsaZa.Data
 			//Add any new variables to mDBConnection.CopyTo method
 			if (dbcDest.GetType() == typeof(DBConAS400))
 			{
-				DBConAS400 dbcDestJet = (DBConAS400)dbcDest;
-				dbcDestJet.mServer = this.mServer;
+				DBConAS400 dbcDestAS400 = (DBConAS400)dbcDest;
+				dbcDestAS400.mServer = this.mServer;
 				// The destination array is cleared first, so it never shares the source array or
 				// keeps stale bytes.
-				dbcDestJet.ServerEncrypt = null;
-				dbcDestJet.mIsServerUserOverride = this.mIsServerUserOverride;
-				dbcDestJet.mIsServerEncrypt = this.mIsServerEncrypt;
+				dbcDestAS400.ServerEncrypt = null;
+				dbcDestAS400.mIsServerUserOverride = this.mIsServerUserOverride;
+				dbcDestAS400.mIsServerEncrypt = this.mIsServerEncrypt;
 				// Encrypted bytes are copied into a new array only when the flag is set and the
 				// array exists.
 				if (this.mIsServerEncrypt && this.ServerEncrypt != null)
 				{
-					dbcDestJet.ServerEncrypt = new byte[this.mServerEncrypt.Length];
-					this.mServerEncrypt.CopyTo(dbcDestJet.ServerEncrypt, 0);
+					dbcDestAS400.ServerEncrypt = new byte[this.mServerEncrypt.Length];
+					this.mServerEncrypt.CopyTo(dbcDestAS400.ServerEncrypt, 0);
 				}
-				dbcDestJet.mOptParam = this.mOptParam;
-				dbcDestJet.mOptParamEncrypt = null;
-				dbcDestJet.mIsDBNameUserOverride = this.mIsDBNameUserOverride;
-				dbcDestJet.mIsOptParamEncrypt = this.mIsOptParamEncrypt;
+				dbcDestAS400.mOptParam = this.mOptParam;
+				dbcDestAS400.mOptParamEncrypt = null;
+				dbcDestAS400.mIsDBNameUserOverride = this.mIsDBNameUserOverride;
+				dbcDestAS400.mIsOptParamEncrypt = this.mIsOptParamEncrypt;
 				if (this.mIsOptParamEncrypt && this.mOptParamEncrypt != null)
 				{
-					dbcDestJet.OptParamEncrypt = new byte[this.mOptParamEncrypt.Length];
-					this.mOptParamEncrypt.CopyTo(dbcDestJet.OptParamEncrypt, 0);
+					dbcDestAS400.OptParamEncrypt = new byte[this.mOptParamEncrypt.Length];
+					this.mOptParamEncrypt.CopyTo(dbcDestAS400.OptParamEncrypt, 0);
 				}
-				dbcDestJet.mUsername = this.mUsername;
-				dbcDestJet.mUsernameEncrypt = null;
-				dbcDestJet.mIsUsernameUserOverride = this.mIsUsernameUserOverride;
-				dbcDestJet.mIsUsernameEncrypt = this.mIsUsernameEncrypt;
+				dbcDestAS400.mUsername = this.mUsername;
+				dbcDestAS400.mUsernameEncrypt = null;
+				dbcDestAS400.mIsUsernameUserOverride = this.mIsUsernameUserOverride;
+				dbcDestAS400.mIsUsernameEncrypt = this.mIsUsernameEncrypt;
 				if (this.mIsUsernameEncrypt && this.mUsernameEncrypt != null)
 				{
-					dbcDestJet.UsernameEncrypt = new byte[this.mUsernameEncrypt.Length];
-					this.mUsernameEncrypt.CopyTo(dbcDestJet.UsernameEncrypt, 0);
+					dbcDestAS400.UsernameEncrypt = new byte[this.mUsernameEncrypt.Length];
+					this.mUsernameEncrypt.CopyTo(dbcDestAS400.UsernameEncrypt, 0);
 				}
-				dbcDestJet.mPW = this.mPW;
-				dbcDestJet.mPWEncrypt = null;
-				dbcDestJet.mIsPWUserOverride = this.mIsPWUserOverride;
-				dbcDestJet.IsPWMustEnter = this.IsPWMustEnter;
-				dbcDestJet.mIsPWEncrypt = this.mIsPWEncrypt;
+				dbcDestAS400.mPW = this.mPW;
+				dbcDestAS400.mPWEncrypt = null;
+				dbcDestAS400.mIsPWUserOverride = this.mIsPWUserOverride;
+				dbcDestAS400.IsPWMustEnter = this.IsPWMustEnter;
+				dbcDestAS400.mIsPWEncrypt = this.mIsPWEncrypt;
 				if (this.mIsPWEncrypt && this.mPWEncrypt != null)
 				{
-					dbcDestJet.PWEncrypt = new byte[this.mPWEncrypt.Length];
-					this.mPWEncrypt.CopyTo(dbcDestJet.PWEncrypt, 0);
+					dbcDestAS400.PWEncrypt = new byte[this.mPWEncrypt.Length];
+					this.mPWEncrypt.CopyTo(dbcDestAS400.PWEncrypt, 0);
 				}
 			}
 			//Always call base to copy remaining values ready to get to connection string

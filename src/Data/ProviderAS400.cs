@@ -97,11 +97,11 @@ namespace SelsaZa.Data
 
             string connectionString;
 
-            var qualifier1 = "Provider=IBMDA400;";
+            var providerQualifier = "Provider=IBMDA400;";
             // If the server value already carries its own Provider clause, the IBMDA400 default is
             // left out so the string doesn't name two providers.
             if (Server.Contains("Provider"))
-                qualifier1 = "";
+                providerQualifier = "";
 
             // The user and password are written as quoted values where needed, so a separator
             // typed in either stays part of the value.
@@ -111,13 +111,13 @@ namespace SelsaZa.Data
 
             if (string.IsNullOrEmpty(OptionalParam))
             {
-                connectionString = string.Format("{0}Data Source={1};{2}", qualifier1, Server, credentials.ConnectionString);
+                connectionString = string.Format("{0}Data Source={1};{2}", providerQualifier, Server, credentials.ConnectionString);
             }
             else
             {
                 // A non-empty optional parameter is passed as the default collection. If it is
                 // empty, the clause is left out entirely.
-                connectionString = string.Format("{0}Data Source={1};{2};Default Collection = {3}", qualifier1, Server, credentials.ConnectionString, OptionalParam);
+                connectionString = string.Format("{0}Data Source={1};{2};Default Collection = {3}", providerQualifier, Server, credentials.ConnectionString, OptionalParam);
             }
 
             try

@@ -37,7 +37,7 @@ namespace SelsaZa.Data
 
 		private void InitializeComponent()
 		{
-			System.ComponentModel.ComponentResourceManager rh = new System.ComponentModel.ComponentResourceManager(typeof(TableExportHelpDlg));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TableExportHelpDlg));
 			this.pictureBox1 = new System.Windows.Forms.PictureBox();
 			this.btnClose = new System.Windows.Forms.Button();
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
@@ -46,7 +46,7 @@ namespace SelsaZa.Data
 			// pictureBox1
 			// 
 			this.pictureBox1.BackColor = System.Drawing.Color.White;
-			this.pictureBox1.Image = (System.Drawing.Image)(rh.GetObject("pictureBox1.Image"));
+			this.pictureBox1.Image = (System.Drawing.Image)(resources.GetObject("pictureBox1.Image"));
 			this.pictureBox1.Location = new System.Drawing.Point(10, 14);
 			this.pictureBox1.Name = "pictureBox1";
 			this.pictureBox1.Size = new System.Drawing.Size(592, 440);
