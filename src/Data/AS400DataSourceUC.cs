@@ -517,8 +517,6 @@ namespace SelsaZa.Data
 			if (!mInitializing)
 			{
 				this.mDbConAS400.IsOptParamEncrypt = this.cbxDBNameEncrypt.Checked;
-				mInitializing = true;
-				mInitializing = false;
 			}
 		}
  

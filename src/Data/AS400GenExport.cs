@@ -98,7 +98,7 @@ namespace SelsaZa.Data
 			{
 				// The data set table must have the same name as the database table; if none
 				// exists, nothing is written.
-				DataTable detailDataTable = (DataTable)ds.Tables[TableName];
+				DataTable detailDataTable = ds.Tables[TableName];
 				OleDbDataAdapter dataAdapter = new OleDbDataAdapter();
 				dataAdapter.InsertCommand = mInsertCmd;
 

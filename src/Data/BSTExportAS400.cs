@@ -116,7 +116,7 @@ namespace SelsaZa.Data
 					mExportUC = new TableExportAS400UC();
 
 				tableExportAS400.ITableExportOptionUIRef.TableExportUCRef 
-					= (TableExportBaseUC) mExportUC;
+					= mExportUC;
 			}
 			
 			return tableExportAS400;

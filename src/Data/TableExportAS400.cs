@@ -234,9 +234,7 @@ namespace SelsaZa.Data
         /// </summary>
         public bool AutoExport(DataTable dt, ArrayList inactiveCol, Hashtable map)
         {
-            bool retVal = Export(dt, inactiveCol, map);
-            
-            return retVal;
+            return Export(dt, inactiveCol, map);
         }
         
         public bool Preview(DataTable dt, ArrayList inactiveCol, Hashtable mapHash, StreamWriter sw)
